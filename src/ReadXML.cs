@@ -1,0 +1,248 @@
+using UnityEngine;
+using System.Collections;
+using System.Xml;
+using UnityEngine.UI;
+
+public class ReadXML : MonoBehaviour {
+
+	internal static XmlDocument xmlDoc;
+	internal static XmlDocument xmlDoc1; 
+
+	public bool isPortrait;
+
+	[HideInInspector]
+	public string crossPromoImage;
+
+
+	public static string crossPromoLink,rateme_text,rateme_id, promocode;
+
+	public Texture2D img;
+	public static Texture2D imgdownloadnow;
+	public static Texture2D[] imgDownloadOtherGame = new Texture2D[3];
+
+	public Image crossImageSprite,donwloadNowImageSprite;
+
+	public int game_id;
+
+	public GameObject CrossPopUp, LoadingPopUp;
+	public static bool onlyOnce;
+	private bool isSkip;
+
+	private Rect myRect ;
+	private bool onlyonce, onlyonceagain;
+
+
+	private string promogameID;
+
+	public string downloadnow_link;
+	public static string downloadNow_gotolink;
+    public string downloadOtherGameImage1;
+    public string downloadOtherGameImage2;
+    public string downloadOtherGameImage3;
+
+    public static string downloadOtherGameImage1_Link;
+    public static string downloadOtherGameImage2_Link;
+    public static string downloadOtherGameImage3_Link;
+
+
+    void Start(){
+		isSkip = false;
+		StartCoroutine (LoadXMLData ());
+        StartCoroutine(loadDataOfOtherGamesXml());
+		StartCoroutine (SkipCrossAd ());
+	}
+
+
+	IEnumerator SkipCrossAd(){
+
+		yield return new WaitForSeconds (10f);
+		LoadingPopUp.SetActive (false);
+		Application.LoadLevel ("Menu");
+	
+		isSkip = true;
+	}
+
+
+	IEnumerator loadImg()
+	{
+		yield return 0;
+		WWW imgLink = new WWW(crossPromoImage);
+		yield return imgLink;
+		img = imgLink.texture;
+		LoadingPopUp.SetActive (false);
+
+		if (!isSkip) {
+			CrossPopUp.SetActive (true);
+		}
+	}
+
+	IEnumerator loadImgDownloadNow()
+	{
+		yield return 0;
+		WWW imgLink = new WWW(downloadnow_link);
+		yield return imgLink;
+		imgdownloadnow = imgLink.texture;
+	}
+
+    IEnumerator loadImgDownloadOtherGames()
+    {
+        yield return 0;
+        WWW imgLink1 = new WWW(downloadOtherGameImage1);
+        yield return imgLink1;
+        imgDownloadOtherGame[0] = imgLink1.texture;
+
+        yield return 0;
+        WWW imgLink2 = new WWW(downloadOtherGameImage2);
+        yield return imgLink2;
+        imgDownloadOtherGame[1] = imgLink2.texture;
+
+        yield return 0;
+        WWW imgLink3 = new WWW(downloadOtherGameImage3);
+        yield return imgLink3;
+        imgDownloadOtherGame[2] = imgLink3.texture;
+    }
+
+
+    public IEnumerator LoadXMLData() {
+		yield return new WaitForSeconds(0f);
+        if (IsInternetAvailable())
+        {
+            WWW www = new WWW("http://www.crosspromo.example/feed/promo.xml");
+            yield return www;
+
+            if (www.error == null)
+            {		
+                xmlDoc = new XmlDocument();
+                xmlDoc.XmlResolver = null;
+                xmlDoc.LoadXml(www.text);
+                Debug.Log("Loading Successful from server");
+            }
+            else
+            { LoadingPopUp.SetActive(false); }
+            StartCoroutine("loadImg");
+            StartCoroutine("loadImgDownloadNow");
+        }
+        else
+        {
+            LoadingPopUp.SetActive(false);
+        }
+
+        readDataToVariables ();
+	}
+
+
+
+    public IEnumerator loadDataOfOtherGamesXml() {
+        yield return new WaitForSeconds(0f);
+        if (IsInternetAvailable())
+        {
+            WWW downloadOtherItems = new WWW("http://www.crosspromo.example/feed/DownloadOtherGames.xml");
+            yield return downloadOtherItems;
+
+            if (downloadOtherItems.error == null)
+            {
+                xmlDoc1 = new XmlDocument();
+                xmlDoc1.XmlResolver = null;
+                xmlDoc1.LoadXml(downloadOtherItems.text);
+                Debug.Log("Loading Successful from server");
+            }
+            else
+            { LoadingPopUp.SetActive(false); }
+            StartCoroutine("loadImgDownloadOtherGames");
+        }
+        else
+        {
+            LoadingPopUp.SetActive(false);
+        }
+
+        readDownloadOtherGamesVariables();
+    }
+
+    void Update()
+    {
+        if(img && !onlyonce){
+			myRect = new Rect (crossImageSprite.sprite.rect.x, crossImageSprite.sprite.rect.y, img.width, img.height);
+			crossImageSprite.sprite = Sprite.Create(img,myRect , crossImageSprite.sprite.pivot);
+
+			onlyonce=true;
+		}
+        if(imgdownloadnow && !onlyonceagain){
+			if(donwloadNowImageSprite)
+				donwloadNowImageSprite.sprite = Sprite.Create(imgdownloadnow, new Rect(donwloadNowImageSprite.sprite.rect), donwloadNowImageSprite.sprite.pivot);
+
+			onlyonceagain=true;
+		}
+    }
+
+    void readDataToVariables() {
+        promogameID = (xmlDoc.SelectNodes("ixlador")[0]).Attributes.GetNamedItem("gameid").Value;
+		if (promogameID == game_id.ToString ()) {
+
+			XmlAttributeCollection tmpVar;
+
+			if (isPortrait) {
+				tmpVar = (xmlDoc.SelectNodes ("ixlador/promo") [0]).Attributes;
+				crossPromoImage = tmpVar.GetNamedItem ("crossimagep").Value;
+			} else {
+				tmpVar = (xmlDoc.SelectNodes ("ixlador/promo") [0]).Attributes;
+				crossPromoImage = tmpVar.GetNamedItem ("crossimagel").Value;
+			}
+			crossPromoLink = tmpVar.GetNamedItem ("crosslinkto").Value;
+			promocode = (xmlDoc.SelectNodes ("ixlador") [0]).Attributes.GetNamedItem ("promo").Value;
+		} else {
+            XmlAttributeCollection tmpVar;
+
+            if (isPortrait)
+            {
+                tmpVar = (xmlDoc.SelectNodes("ixlador/g" + game_id.ToString())[0]).Attributes;
+				crossPromoImage = tmpVar.GetNamedItem("imagep").Value;
+			}
+			else
+            {
+                tmpVar = (xmlDoc.SelectNodes("ixlador/g" + game_id.ToString())[0]).Attributes;
+                crossPromoImage = tmpVar.GetNamedItem("imagel").Value;
+			}
+
+            crossPromoLink = tmpVar.GetNamedItem("linkto").Value;
+            promocode = (xmlDoc.SelectNodes("ixlador")[0]).Attributes.GetNamedItem("promo").Value;
+        }
+
+		Debug.Log ("Crosspromo link: "+ crossPromoImage);
+
+        rateme_text = (xmlDoc.SelectNodes("ixlador/g" + game_id.ToString())[0]).Attributes.GetNamedItem("ratetext").Value;
+        rateme_id = (xmlDoc.SelectNodes("ixlador/g" + game_id.ToString())[0]).Attributes.GetNamedItem("unlockmode").Value;
+        downloadnow_link = (xmlDoc.SelectNodes("ixlador/g" + game_id.ToString())[0]).Attributes.GetNamedItem("downloadnow").Value;
+        downloadNow_gotolink = (xmlDoc.SelectNodes("ixlador/g" + game_id.ToString())[0]).Attributes.GetNamedItem("downloadnow_goto").Value;
+        
+
+    }
+
+    void readDownloadOtherGamesVariables() {
+        downloadOtherGameImage1 = (xmlDoc1.SelectNodes("ixlador/g1")[0]).Attributes.GetNamedItem("downloadnow").Value;
+        downloadOtherGameImage1_Link = (xmlDoc1.SelectNodes("ixlador/g1")[0]).Attributes.GetNamedItem("downloadnow_goto").Value;
+
+        downloadOtherGameImage2 = (xmlDoc1.SelectNodes("ixlador/g2")[0]).Attributes.GetNamedItem("downloadnow").Value;
+        downloadOtherGameImage2_Link = (xmlDoc1.SelectNodes("ixlador/g2")[0]).Attributes.GetNamedItem("downloadnow_goto").Value;
+
+        downloadOtherGameImage3 = (xmlDoc1.SelectNodes("ixlador/g3")[0]).Attributes.GetNamedItem("downloadnow").Value;
+        downloadOtherGameImage3_Link = (xmlDoc1.SelectNodes("ixlador/g3")[0]).Attributes.GetNamedItem("downloadnow_goto").Value;
+    }
+
+    public bool IsInternetAvailable()
+    {
+        if (Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork || Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork)
+        {
+            return true;
+        }
+        else
+        {
+            Application.LoadLevel("Menu");
+            return false;
+
+        }
+
+    }
+
+
+
+}
