@@ -40,7 +40,9 @@ public abstract class World
 
     static object Copy(object value) => value is Array a ? a.Clone() : value;
 
-    protected World()
+    protected World() => Reset();
+
+    protected static void Reset()
     {
         Engine.Reset();
         foreach (var (field, value) in statics) field.SetValue(null, Copy(value));
