@@ -80,6 +80,7 @@ public static class Scenes
         manager.BgSound = Source("BgSound", sound, "menu music").gameObject;
         manager.InGameBgSound = Source("InGameBgSound", sound, "race music").gameObject;
         manager.effectsSource = Add<AudioSource>(Make("Effects", sound));
+        manager.clips = System.Enum.GetNames(typeof(SoundManager.Sounds)).Select(name => new AudioClip(name)).ToArray();
         Add<GoogleMobileAdsDemoScript>(Make("GoogleMobileAds"));
         Add<HitURL>(Make("HitURL"));
         var canvas = Make("Canvas");

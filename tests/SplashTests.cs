@@ -42,6 +42,7 @@ public class SplashTests : World
     public void First_run_pings_the_click_counter_once()
     {
         int Pings() { lock (feedRequests) return feedRequests.Count(r => r.Contains("GET /counterapp/api/api/clickcount/app30")); }
+        System.Threading.Thread.Sleep(200);
         int before = Pings();
         Start("Splash");
         Run(0.1f);

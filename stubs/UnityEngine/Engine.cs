@@ -309,7 +309,7 @@ namespace UnityEngine
             foreach (var (from, to) in pairs)
                 for (var t = from.GetType(); t != typeof(object); t = t.BaseType)
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if ((f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly) f.SetValue(to, Remap(f.GetValue(from)));
+                        if (!Attribute.IsDefined(f, typeof(NonSerializedAttribute)) && !f.IsInitOnly) f.SetValue(to, Remap(f.GetValue(from)));
             root.name = source.name + "(Clone)";
             root.transform.localPosition = position;
             root.transform.rotation = rotation;
