@@ -10,7 +10,7 @@ public static class Program
     {
         Scenes.Register();
         Engine.Load(Scenes.First);
-        if (args.Length > 0) Engine.Load(args[0]);
+        if (args.Length > 0 && args[0] != Scenes.First) Engine.Load(args[0]);
         Engine.Run(args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : 30f);
         return 0;
     }
