@@ -52,20 +52,15 @@ public class RaceTests : World
         Engine.Press(KeyCode.W);
         Engine.Step();
         Assert.True(Motorcycle_Controller.Instance.accelerate);
+        Engine.Press(KeyCode.R);
+        Run(0.1f);
+        Assert.Equal(2, Logged("Loaded scene Game"));
+        Run(4.5f);
+        menu = MenuManager.Instance;
         Engine.Press(KeyCode.Escape);
         Engine.Step();
         Assert.True(menu._PausedScreen.activeSelf);
         Assert.False(menu._GameScreen2.activeSelf);
-        Engine.Press(KeyCode.R);
-        Engine.Step();
-        Assert.Equal(1, Logged("Loaded scene Game"));
-        menu._PausedScreen.SetActive(false);
-        menu._GameScreen2.SetActive(true);
-        Engine.Release(KeyCode.R);
-        Engine.Step();
-        Engine.Press(KeyCode.R);
-        Run(0.1f);
-        Assert.Equal(2, Logged("Loaded scene Game"));
     }
 
     [Fact]

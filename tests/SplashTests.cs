@@ -78,8 +78,7 @@ public class SplashTests : World
         Assert.Equal(5, Coins);
         Assert.Equal(0, PlayerPrefs.GetInt("TruckId3"));
 
-        Engine.Reset();
-        Scenes.Register();
+        Reset();
         PlayerPrefs.SetInt("TotalCoins", 5);
         PlayerPrefs.SetInt("UnlockAllLevelsBtnStatus", 1);
         Engine.Load("Splash");
