@@ -268,10 +268,6 @@ namespace UnityEngine
             var source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var pairs = new List<(Component from, Component to)>();
-            var saved = building;
-            building = null;
-            bool wasAsset = makingAsset;
-            makingAsset = false;
             GameObject Clone(GameObject g, Transform parent)
             {
                 var c = new GameObject(g.name) { tag = g.tag, active = g.active };
@@ -294,7 +290,6 @@ namespace UnityEngine
                 return c;
             }
             var root = Clone(source, null);
-            makingAsset = wasAsset;
             object Remap(object v)
             {
                 if (v is Object o && map.TryGetValue(o, out var mapped)) return mapped;
@@ -313,7 +308,6 @@ namespace UnityEngine
             root.name = source.name + "(Clone)";
             root.transform.localPosition = position;
             root.transform.rotation = rotation;
-            building = saved;
             Wake(root);
             return root;
         }
