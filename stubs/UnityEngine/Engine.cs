@@ -61,7 +61,7 @@ namespace UnityEngine
             foreach (var inv in invokes.Where(i => Time.time >= i.due).ToList())
             {
                 invokes.Remove(inv);
-                if (inv.owner) Guard(() => { if (Method(inv.owner.GetType(), inv.method) == null) throw new MissingMethodException("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.method + " couldn't be called."); Call(inv.owner, inv.method, null); });
+                if (inv.owner) Guard(() => Call(inv.owner, inv.method, null));
             }
             ResumeCoroutines(false);
             foreach (var mb in Live().Where(b => b.started)) Lifecycle(mb, "LateUpdate");
@@ -174,7 +174,7 @@ namespace UnityEngine
         /// <summary>Calls a method by name, converting the value to its parameter's type (a float to an int too).</summary>
         internal static object Call(MonoBehaviour target, string name, object value)
         {
-            var m = Method(target.GetType(), name) ?? throw new MissingMethodException(target.GetType().Name, name);
+            var m = Method(target.GetType(), name) ?? throw new MissingMethodException(target.GetType().Name + "." + name + " couldn't be called.");
             var ps = m.GetParameters();
             object[] args = ps.Length == 0 ? null
                 : new[] { value == null || ps[0].ParameterType.IsInstanceOfType(value) ? value : Convert.ChangeType(value, ps[0].ParameterType) };
