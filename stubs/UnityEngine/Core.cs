@@ -1,7 +1,10 @@
 // Stand-in for Unity's core scripting API beside the object model: value types, Time, Input,
-// PlayerPrefs, Application, Resources, scene management, quality settings and the log.
+// PlayerPrefs (kept in a file that the setting UNITY_PLAYERPREFS names, if any), Application, Resources,
+// scene management, quality settings and the log.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -80,14 +83,35 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) => Engine.up.Contains(key);
     }
 
-    /// <summary>Kept in memory for the run.</summary>
+    /// <summary>Kept in memory for the run. When the setting UNITY_PLAYERPREFS names a file, they are read from it at
+    /// first use and written to it after every change, one key and its value a line, so that they are kept between runs
+    /// as on the device.</summary>
     public static class PlayerPrefs
     {
-        internal static readonly Dictionary<string, int> prefs = new Dictionary<string, int>();
+        static readonly string file = Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS");
+        static Dictionary<string, int> stored;
+        internal static Dictionary<string, int> prefs => stored ??= Read();
         public static int GetInt(string key) => prefs.TryGetValue(key, out int v) ? v : 0;
-        public static void SetInt(string key, int value) => prefs[key] = value;
+        public static void SetInt(string key, int value) { prefs[key] = value; Write(); }
         public static bool HasKey(string key) => prefs.ContainsKey(key);
-        public static void DeleteAll() => prefs.Clear();
+        public static void DeleteAll() { prefs.Clear(); Write(); }
+
+        static Dictionary<string, int> Read()
+        {
+            var read = new Dictionary<string, int>();
+            if (!string.IsNullOrEmpty(file) && File.Exists(file))
+                foreach (string line in File.ReadAllLines(file))
+                {
+                    int space = line.LastIndexOf(' ');
+                    if (space > 0) read[line.Substring(0, space)] = int.Parse(line.Substring(space + 1));
+                }
+            return read;
+        }
+
+        static void Write()
+        {
+            if (!string.IsNullOrEmpty(file)) File.WriteAllLines(file, prefs.Select(pref => pref.Key + " " + pref.Value));
+        }
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
