@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's player loop, scene loading and prefab instantiation, with the
 // host-side calls that example/ and the tests make: register scenes and assets, load a scene,
-// step frames, press keys, set reachability and reset the whole world.
+// step frames, press keys, send messages and contacts, set reachability, list an object's children
+// and reset the whole world.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -61,7 +62,10 @@ namespace UnityEngine
             foreach (var inv in invokes.Where(i => Time.time >= i.due).ToList())
             {
                 invokes.Remove(inv);
-                if (inv.owner) Guard(() => Call(inv.owner, inv.method, null));
+                if (!inv.owner) continue;
+                // As the engine does, a method that isn't there is one error line, without an exception.
+                if (Method(inv.owner.GetType(), inv.method) == null) Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.method + " couldn't be called.");
+                else Guard(() => Call(inv.owner, inv.method, null));
             }
             ResumeCoroutines(false);
             foreach (var mb in Live().Where(b => b.started)) Lifecycle(mb, "LateUpdate");
@@ -73,12 +77,17 @@ namespace UnityEngine
         public static void Press(KeyCode key) { held.Add(key); nextDown.Add(key); }
         public static void Release(KeyCode key) { held.Remove(key); nextUp.Add(key); }
 
-        /// <summary>Sends a physics contact (OnTriggerEnter, OnCollisionEnter) or any message, as the engine's physics would.</summary>
-        public static void Send(GameObject target, string methodName, object value)
+        /// <summary>Sends a physics contact (OnTriggerEnter, OnCollisionEnter) or any message, as the engine's physics and
+        /// SendMessage would (a method that returns IEnumerator runs as a coroutine); false when no script has that method.</summary>
+        public static bool Send(GameObject target, string methodName, object value)
         {
-            foreach (var mb in target.components.OfType<MonoBehaviour>().ToList())
-                if (Method(mb.GetType(), methodName) != null) Guard(() => Call(mb, methodName, value));
+            var receivers = target.components.OfType<MonoBehaviour>().Where(mb => Method(mb.GetType(), methodName) != null).ToList();
+            foreach (var mb in receivers) CallOrStart(mb, methodName, value);
+            return receivers.Count > 0;
         }
+
+        /// <summary>An object's children, in order, for printing the screen.</summary>
+        public static IEnumerable<GameObject> Children(GameObject go) => go.transform.children.Select(child => child.gameObject);
 
         public static void Reset()
         {
@@ -158,8 +167,11 @@ namespace UnityEngine
         static void Lifecycle(MonoBehaviour mb, string name)
         {
             if (!mb || Method(mb.GetType(), name) == null) return;
-            Guard(() => { if (Call(mb, name, null) is IEnumerator routine) StartCoroutine(mb, routine, null); });
+            CallOrStart(mb, name, null);
         }
+
+        static void CallOrStart(MonoBehaviour mb, string name, object value) =>
+            Guard(() => { if (Call(mb, name, value) is IEnumerator routine) StartCoroutine(mb, routine, null); });
 
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static MethodInfo Method(Type type, string name)

@@ -1,6 +1,7 @@
 // Stand-in for Unity's WWW: fetches the address over HTTP (blocking, with a short time-out). The
 // setting UNITY_WWW_HOST (for example http://127.0.0.1:8731) replaces the scheme and host of every
-// address, so that runs and tests reach this machine only.
+// address, so that runs and tests reach this machine only. While the device is offline
+// (Application.internetReachability), every request fails at once.
 using System;
 using System.Net.Http;
 
@@ -17,6 +18,7 @@ namespace UnityEngine
         public WWW(string url)
         {
             this.url = url;
+            if (Application.internetReachability == NetworkReachability.NotReachable) { error = "Cannot resolve destination host"; return; }
             try
             {
                 var address = new Uri(url);
