@@ -1,13 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Follows _Target at the offset it had when the target was set. A crash sets _Target to null and
-/// the camera stays where it is.
+/// Follows _Target at the offset it had from the first target, so a bike spawned again is followed
+/// as the first one was. A crash sets _Target to null and the camera stays where it is.
 /// </summary>
 public class CameraController : MonoBehaviour {
 	public static CameraController Instance;
 	public Transform _Target;
-	private Transform followed;
+	private bool placed;
 	private Vector3 offset;
 
 	void Awake () {
@@ -17,8 +17,8 @@ public class CameraController : MonoBehaviour {
 	void LateUpdate () {
 		if (_Target == null)
 			return;
-		if (followed != _Target) {
-			followed = _Target;
+		if (!placed) {
+			placed = true;
 			offset = transform.position - _Target.position;
 		}
 		transform.position = _Target.position + offset;

@@ -39,8 +39,8 @@ public class DownloadOtherGameScript : MonoBehaviour
             if (showDownloadOtherGamesImage[i].gameObject.activeInHierarchy==true )
             {
                 // Needs a texture at index i. The old sprite's rect and pivot are reused, so the
-                // texture must cover that rect.
-                showDownloadOtherGamesImage[i].sprite = Sprite.Create(ReadXML.imgDownloadOtherGame[i], new Rect(showDownloadOtherGamesImage[i].sprite.rect) , showDownloadOtherGamesImage[i].sprite.pivot) ;
+                // texture must cover that rect; the pivot, in pixels, is passed as a fraction of it.
+                showDownloadOtherGamesImage[i].sprite = Sprite.Create(ReadXML.imgDownloadOtherGame[i], new Rect(showDownloadOtherGamesImage[i].sprite.rect) , new Vector2(showDownloadOtherGamesImage[i].sprite.pivot.x / showDownloadOtherGamesImage[i].sprite.rect.width, showDownloadOtherGamesImage[i].sprite.pivot.y / showDownloadOtherGamesImage[i].sprite.rect.height)) ;
             }
            
         }

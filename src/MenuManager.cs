@@ -223,6 +223,14 @@ public class MenuManager : MonoBehaviour
 
     public void PlayAgain()
     {
+        // The spent level and bike go, the crash screen closes, and the music and the clock start
+        // again, so the race is run afresh as at Start.
+        Destroy(_FinishTransform.root.gameObject);
+        Destroy(player);
+        _CrashedScreen.SetActive(false);
+        SoundManager.instance.PlayOneShot(SoundManager.Sounds.INGAMEBG);
+        start_time = (int)Time.time;
+        temp_time = 1;
         LoadLevel(_LevelNumber);
     }
 

@@ -118,13 +118,14 @@ public class ReadXML : MonoBehaviour {
                 Debug.Log("Loading Successful from server");
             }
             else
-            { LoadingPopUp.SetActive(false); }
+            { LoadingPopUp.SetActive(false); yield break; }
             StartCoroutine("loadImg");
             StartCoroutine("loadImgDownloadNow");
         }
         else
         {
             LoadingPopUp.SetActive(false);
+            yield break;
         }
 
         readDataToVariables ();
@@ -147,12 +148,13 @@ public class ReadXML : MonoBehaviour {
                 Debug.Log("Loading Successful from server");
             }
             else
-            { LoadingPopUp.SetActive(false); }
+            { LoadingPopUp.SetActive(false); yield break; }
             StartCoroutine("loadImgDownloadOtherGames");
         }
         else
         {
             LoadingPopUp.SetActive(false);
+            yield break;
         }
 
         readDownloadOtherGamesVariables();
@@ -162,13 +164,13 @@ public class ReadXML : MonoBehaviour {
     {
         if(img && !onlyonce){
 			myRect = new Rect (crossImageSprite.sprite.rect.x, crossImageSprite.sprite.rect.y, img.width, img.height);
-			crossImageSprite.sprite = Sprite.Create(img,myRect , crossImageSprite.sprite.pivot);
+			crossImageSprite.sprite = Sprite.Create(img,myRect , new Vector2(crossImageSprite.sprite.pivot.x / crossImageSprite.sprite.rect.width, crossImageSprite.sprite.pivot.y / crossImageSprite.sprite.rect.height));
 
 			onlyonce=true;
 		}
         if(imgdownloadnow && !onlyonceagain){
 			if(donwloadNowImageSprite)
-				donwloadNowImageSprite.sprite = Sprite.Create(imgdownloadnow, new Rect(donwloadNowImageSprite.sprite.rect), donwloadNowImageSprite.sprite.pivot);
+				donwloadNowImageSprite.sprite = Sprite.Create(imgdownloadnow, new Rect(donwloadNowImageSprite.sprite.rect), new Vector2(donwloadNowImageSprite.sprite.pivot.x / donwloadNowImageSprite.sprite.rect.width, donwloadNowImageSprite.sprite.pivot.y / donwloadNowImageSprite.sprite.rect.height));
 
 			onlyonceagain=true;
 		}

@@ -44,7 +44,7 @@ public class levelCompleteScript : MonoBehaviour {
 		// Waits until the popup's scale-in, delayed 0.5s, has played before the stars show.
 		yield return new WaitForSeconds (2.3f);
 		// Tiers split the time limit into thirds. With a limit of 90: up to 30 sets divisor 3,
-		// 31–60 sets 2, and 60–90 sets 1. Stars appear 0.5s apart.
+		// 31–60 sets 2, and 61–90 sets 1. Stars appear 0.5s apart.
 		if (MenuManager.Instance.temp_time<=MenuManager.Instance.leveLNoTime[LevelSelectionScript.levelIndexNo]/3) {
 			stars [0].SetActive (true);
 			deductScoreBy = 3;
@@ -55,7 +55,7 @@ public class levelCompleteScript : MonoBehaviour {
 			stars [1].SetActive (true);
 			deductScoreBy = 2;
 		}
-		if (MenuManager.Instance.temp_time>=(int)(MenuManager.Instance.leveLNoTime[LevelSelectionScript.levelIndexNo]/1.5f) && MenuManager.Instance.temp_time<=MenuManager.Instance.leveLNoTime[LevelSelectionScript.levelIndexNo]) {
+		if (MenuManager.Instance.temp_time>(int)(MenuManager.Instance.leveLNoTime[LevelSelectionScript.levelIndexNo]/1.5f) && MenuManager.Instance.temp_time<=MenuManager.Instance.leveLNoTime[LevelSelectionScript.levelIndexNo]) {
 			stars [0].SetActive (true);
 			yield return new WaitForSeconds (0.5f);
 			stars [1].SetActive (true);

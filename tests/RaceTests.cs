@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -24,6 +25,8 @@ public class RaceTests : World
         Assert.False(bike.rearWheel.freezeRotation);
         Assert.Equal("Time 00:56", menu._TimeLabel.text);
         Assert.Equal("Distance To Finish: 250m", menu._DistanceLabel.text);
+        var view = Find<CameraController>().transform;
+        var offset = view.position - bike.body.transform.position;
 
         Engine.Press(KeyCode.UpArrow);
         Run(0.5f);
@@ -33,11 +36,22 @@ public class RaceTests : World
         Engine.Step();
         Assert.False(bike.accelerate);
 
+        bike.transform.position = new Vector3(100, 2, 0);
         Run(54f);
         Assert.False(menu._CrashedScreen.activeSelf);
         Run(1.5f);
         Assert.True(menu._CrashedScreen.activeSelf);
         Assert.False(menu._GameScreen2.activeSelf);
+
+        menu.PlayAgain();
+        Run(4.5f);
+        Assert.False(menu._CrashedScreen.activeSelf);
+        Assert.True(menu._GameScreen2.activeSelf);
+        Assert.Equal("Time 00:56", menu._TimeLabel.text);
+        Assert.Equal(1, Engine.objects.Count(g => g.name == "LEVEL1(Clone)"));
+        Assert.Equal(1, Engine.objects.Count(g => g.name == "ATV0(Clone)"));
+        Assert.False(Named("InGameBgSound").GetComponent<AudioSource>().mute);
+        Assert.Equal(offset, view.position - Motorcycle_Controller.Instance.body.transform.position);
         Assert.Equal(0, Logged("ERROR"));
     }
 

@@ -27,8 +27,24 @@ public class SplashTests : World
     }
 
     [Fact]
-    public void Splash_without_network_hides_the_loading_popup_and_goes_to_the_menu()
+    public void Splash_without_network_or_feed_hides_the_loading_popup_and_goes_to_the_menu()
     {
+        string host = System.Environment.GetEnvironmentVariable("UNITY_WWW_HOST");
+        System.Environment.SetEnvironmentVariable("UNITY_WWW_HOST", "http://127.0.0.1:1");
+        try
+        {
+            Start("Splash");
+            var xml = Find<ReadXML>();
+            Run(1f);
+            Assert.False(xml.LoadingPopUp.activeSelf);
+            Assert.False(xml.CrossPopUp.activeSelf);
+            Run(9.1f);
+            Assert.Equal("Menu", Scene);
+            Assert.Equal(0, Logged("Exception"));
+        }
+        finally { System.Environment.SetEnvironmentVariable("UNITY_WWW_HOST", host); }
+
+        Reset();
         Engine.reachability = NetworkReachability.NotReachable;
         Start("Splash");
         var popup = Find<ReadXML>().LoadingPopUp;
@@ -36,6 +52,7 @@ public class SplashTests : World
         Assert.False(popup.activeSelf);
         Assert.Equal("Menu", Scene);
         Assert.Null(ReadXML.crossPromoLink);
+        Assert.Equal(0, Logged("Exception"));
     }
 
     [Fact]
