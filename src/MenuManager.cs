@@ -58,10 +58,10 @@ public class MenuManager : MonoBehaviour
 
     int min;
     int sec;
-    static int index;
+    static int adRequests;
     GameObject player;
-    public static float currentTime = -60;
-    private float Adtimer = 60.0f;
+    public static float lastAdTime = -60;
+    private float adInterval = 60.0f;
 
     void Awake()
     {
@@ -87,15 +87,15 @@ public class MenuManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Call index and last-show time are static, so they carry across scene reloads. An ad shows
-    /// only from the third call on, and only once Time.time has passed the last show by more than
-    /// Adtimer (60 s). The initial -60 lets the first eligible call pass the time check at once.
+    /// The request count and last-show time are static, so they carry across scene reloads. An ad
+    /// shows only from the third call on, and only once Time.time has passed the last show by more
+    /// than adInterval (60 s). The initial -60 lets the first eligible call pass the time check at once.
     /// </summary>
     public IEnumerator showAd(int i)
     {
         yield return new WaitForSeconds(i);
 
-        if (index >= 2 && Time.time > currentTime + Adtimer)
+        if (adRequests >= 2 && Time.time > lastAdTime + adInterval)
         {
             if (UnityEngine.Advertisements.Advertisement.IsReady())
             {
@@ -108,9 +108,9 @@ public class MenuManager : MonoBehaviour
                 GoogleMobileAdsDemoScript.instance.ShowInterstitial();
                 GoogleMobileAdsDemoScript.instance.RequestInterstitial();
             }
-            currentTime = Time.time;
+            lastAdTime = Time.time;
         }
-        index++;
+        adRequests++;
     }
 
     void Update()
