@@ -157,11 +157,11 @@ public class MenuManager : MonoBehaviour
             {
                 // Heights are dropped so only horizontal distance counts. A finish at (100,5,0)
                 // and a player at (40,20,0) show 60m.
-                Vector3 finish = _FinishTransform.position;
-                finish.y = 0;
-                Vector3 player = _PlayerTransform.position;
-                player.y = 0;
-                _DistanceLabel.text = "Distance To Finish: " + Mathf.RoundToInt(Vector3.Distance(finish, player)) + "m";
+                Vector3 finishPosition = _FinishTransform.position;
+                finishPosition.y = 0;
+                Vector3 playerPosition = _PlayerTransform.position;
+                playerPosition.y = 0;
+                _DistanceLabel.text = "Distance To Finish: " + Mathf.RoundToInt(Vector3.Distance(finishPosition, playerPosition)) + "m";
             }
 
             // The release is checked before the hold. On the frame a key goes up the flag is
@@ -287,11 +287,11 @@ public class MenuManager : MonoBehaviour
 
         if (_FinishTransform && _PlayerTransform)
         {
-            Vector3 finish = _FinishTransform.position;
-            finish.y = 0;
-            Vector3 player = _PlayerTransform.position;
-            player.y = 0;
-            _DistanceLabel.text = "Distance To Finish: " + Mathf.RoundToInt(Vector3.Distance(finish, player)) + "m";
+            Vector3 finishPosition = _FinishTransform.position;
+            finishPosition.y = 0;
+            Vector3 playerPosition = _PlayerTransform.position;
+            playerPosition.y = 0;
+            _DistanceLabel.text = "Distance To Finish: " + Mathf.RoundToInt(Vector3.Distance(finishPosition, playerPosition)) + "m";
         }
 
         _LevelLabel.text = "Level " + _LevelNumber;
