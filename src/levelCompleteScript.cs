@@ -16,8 +16,8 @@ public class levelCompleteScript : MonoBehaviour {
 	public static levelCompleteScript instance;
 
 	public  int [] levelScore=new int [10];
-	private int deductScoreBy;
-	private int rewardsPoints;
+	private int scoreDivisor;
+	private int rewardMultiplier;
 	void Awake () {
 		instance=this;
 	}
@@ -47,13 +47,13 @@ public class levelCompleteScript : MonoBehaviour {
 		// 31–60 sets 2, and 61–90 sets 1. Stars appear 0.5s apart.
 		if (MenuManager.Instance.temp_time<=MenuManager.Instance.leveLNoTime[LevelSelectionScript.levelIndexNo]/3) {
 			stars [0].SetActive (true);
-			deductScoreBy = 3;
+			scoreDivisor = 3;
 		}
 		if (MenuManager.Instance.temp_time>MenuManager.Instance.leveLNoTime[LevelSelectionScript.levelIndexNo]/3 && MenuManager.Instance.temp_time<=(int)(MenuManager.Instance.leveLNoTime[LevelSelectionScript.levelIndexNo]/1.5f)) {
 			stars [0].SetActive (true);
 			yield return new WaitForSeconds (0.5f);
 			stars [1].SetActive (true);
-			deductScoreBy = 2;
+			scoreDivisor = 2;
 		}
 		if (MenuManager.Instance.temp_time>(int)(MenuManager.Instance.leveLNoTime[LevelSelectionScript.levelIndexNo]/1.5f) && MenuManager.Instance.temp_time<=MenuManager.Instance.leveLNoTime[LevelSelectionScript.levelIndexNo]) {
 			stars [0].SetActive (true);
@@ -61,7 +61,7 @@ public class levelCompleteScript : MonoBehaviour {
 			stars [1].SetActive (true);
 			yield return new WaitForSeconds (0.5f);
 			stars [2].SetActive (true);
-			deductScoreBy = 1;
+			scoreDivisor = 1;
 		}
 		yield return new WaitForSeconds (1f);
 		calculateScore (1);
@@ -69,13 +69,13 @@ public class levelCompleteScript : MonoBehaviour {
 	public void  calculateScore(int  scoreRewards){
 		// Award is integer math, divided before multiplying. Score 900, divisor 2, reward 1 gives
 		// 450.
-		iTween.ValueTo (gameObject,iTween.Hash("from",0,"to",levelScore[LevelSelectionScript.levelIndexNo]/deductScoreBy*scoreRewards,"time",2,"onupdatetarget",gameObject,"onupdate","ingameScoreDisplay","easetype",iTween.EaseType.easeOutQuad));
+		iTween.ValueTo (gameObject,iTween.Hash("from",0,"to",levelScore[LevelSelectionScript.levelIndexNo]/scoreDivisor*scoreRewards,"time",2,"onupdatetarget",gameObject,"onupdate","ingameScoreDisplay","easetype",iTween.EaseType.easeOutQuad));
 		// Coins are saved here at once, not when the count-up ends, so the total shown next
 		// already includes this award.
-		PlayerPrefs.SetInt (GameManager.instance.TotalCoins, PlayerPrefs.GetInt (GameManager.instance.TotalCoins) + levelScore[LevelSelectionScript.levelIndexNo]/deductScoreBy*scoreRewards);
+		PlayerPrefs.SetInt (GameManager.instance.TotalCoins, PlayerPrefs.GetInt (GameManager.instance.TotalCoins) + levelScore[LevelSelectionScript.levelIndexNo]/scoreDivisor*scoreRewards);
 		// Kept so ingameScoreDisplay can recompute the same target and detect the end of the
 		// count.
-		rewardsPoints = scoreRewards;
+		rewardMultiplier = scoreRewards;
 	}
 	private void ingameScoreDisplay(int newValue)
 	{
@@ -83,7 +83,7 @@ public class levelCompleteScript : MonoBehaviour {
 		scoreText.text = newValue.ToString ();
 		SoundManager.instance.PlayOneShot(SoundManager.Sounds.WHEELROTATE);
 		// Chains the total count-up. This relies on the tween ending exactly on its "to" value.
-		if (newValue==levelScore[LevelSelectionScript.levelIndexNo]/deductScoreBy*rewardsPoints) {
+		if (newValue==levelScore[LevelSelectionScript.levelIndexNo]/scoreDivisor*rewardMultiplier) {
 			
 			iTween.ValueTo (gameObject,iTween.Hash("from",0,"to",PlayerPrefs.GetInt(GameManager.instance.TotalCoins),"time",2,"onupdatetarget",gameObject,"onupdate","totalScoreDisplay","easetype",iTween.EaseType.easeOutQuad));
 		}
