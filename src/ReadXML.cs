@@ -6,7 +6,7 @@ using UnityEngine.UI;
 public class ReadXML : MonoBehaviour {
 
 	internal static XmlDocument xmlDoc;
-	internal static XmlDocument xmlDoc1; 
+	internal static XmlDocument otherGamesXmlDoc; 
 
 	public bool isPortrait;
 
@@ -29,7 +29,7 @@ public class ReadXML : MonoBehaviour {
 	private bool isSkip;
 
 	private Rect myRect ;
-	private bool onlyonce, onlyonceagain;
+	private bool crossImageSet, downloadNowImageSet;
 
 
 	private string promogameID;
@@ -142,9 +142,9 @@ public class ReadXML : MonoBehaviour {
 
             if (downloadOtherItems.error == null)
             {
-                xmlDoc1 = new XmlDocument();
-                xmlDoc1.XmlResolver = null;
-                xmlDoc1.LoadXml(downloadOtherItems.text);
+                otherGamesXmlDoc = new XmlDocument();
+                otherGamesXmlDoc.XmlResolver = null;
+                otherGamesXmlDoc.LoadXml(downloadOtherItems.text);
                 Debug.Log("Loading Successful from server");
             }
             else
@@ -162,17 +162,17 @@ public class ReadXML : MonoBehaviour {
 
     void Update()
     {
-        if(img && !onlyonce){
+        if(img && !crossImageSet){
 			myRect = new Rect (crossImageSprite.sprite.rect.x, crossImageSprite.sprite.rect.y, img.width, img.height);
 			crossImageSprite.sprite = Sprite.Create(img,myRect , new Vector2(crossImageSprite.sprite.pivot.x / crossImageSprite.sprite.rect.width, crossImageSprite.sprite.pivot.y / crossImageSprite.sprite.rect.height));
 
-			onlyonce=true;
+			crossImageSet=true;
 		}
-        if(imgdownloadnow && !onlyonceagain){
+        if(imgdownloadnow && !downloadNowImageSet){
 			if(donwloadNowImageSprite)
 				donwloadNowImageSprite.sprite = Sprite.Create(imgdownloadnow, new Rect(donwloadNowImageSprite.sprite.rect), new Vector2(donwloadNowImageSprite.sprite.pivot.x / donwloadNowImageSprite.sprite.rect.width, donwloadNowImageSprite.sprite.pivot.y / donwloadNowImageSprite.sprite.rect.height));
 
-			onlyonceagain=true;
+			downloadNowImageSet=true;
 		}
     }
 
@@ -180,32 +180,32 @@ public class ReadXML : MonoBehaviour {
         promogameID = (xmlDoc.SelectNodes("ixlador")[0]).Attributes.GetNamedItem("gameid").Value;
 		if (promogameID == game_id.ToString ()) {
 
-			XmlAttributeCollection tmpVar;
+			XmlAttributeCollection promoAttributes;
 
 			if (isPortrait) {
-				tmpVar = (xmlDoc.SelectNodes ("ixlador/promo") [0]).Attributes;
-				crossPromoImage = tmpVar.GetNamedItem ("crossimagep").Value;
+				promoAttributes = (xmlDoc.SelectNodes ("ixlador/promo") [0]).Attributes;
+				crossPromoImage = promoAttributes.GetNamedItem ("crossimagep").Value;
 			} else {
-				tmpVar = (xmlDoc.SelectNodes ("ixlador/promo") [0]).Attributes;
-				crossPromoImage = tmpVar.GetNamedItem ("crossimagel").Value;
+				promoAttributes = (xmlDoc.SelectNodes ("ixlador/promo") [0]).Attributes;
+				crossPromoImage = promoAttributes.GetNamedItem ("crossimagel").Value;
 			}
-			crossPromoLink = tmpVar.GetNamedItem ("crosslinkto").Value;
+			crossPromoLink = promoAttributes.GetNamedItem ("crosslinkto").Value;
 			promocode = (xmlDoc.SelectNodes ("ixlador") [0]).Attributes.GetNamedItem ("promo").Value;
 		} else {
-            XmlAttributeCollection tmpVar;
+            XmlAttributeCollection promoAttributes;
 
             if (isPortrait)
             {
-                tmpVar = (xmlDoc.SelectNodes("ixlador/g" + game_id.ToString())[0]).Attributes;
-				crossPromoImage = tmpVar.GetNamedItem("imagep").Value;
+                promoAttributes = (xmlDoc.SelectNodes("ixlador/g" + game_id.ToString())[0]).Attributes;
+				crossPromoImage = promoAttributes.GetNamedItem("imagep").Value;
 			}
 			else
             {
-                tmpVar = (xmlDoc.SelectNodes("ixlador/g" + game_id.ToString())[0]).Attributes;
-                crossPromoImage = tmpVar.GetNamedItem("imagel").Value;
+                promoAttributes = (xmlDoc.SelectNodes("ixlador/g" + game_id.ToString())[0]).Attributes;
+                crossPromoImage = promoAttributes.GetNamedItem("imagel").Value;
 			}
 
-            crossPromoLink = tmpVar.GetNamedItem("linkto").Value;
+            crossPromoLink = promoAttributes.GetNamedItem("linkto").Value;
             promocode = (xmlDoc.SelectNodes("ixlador")[0]).Attributes.GetNamedItem("promo").Value;
         }
 
@@ -220,14 +220,14 @@ public class ReadXML : MonoBehaviour {
     }
 
     void readDownloadOtherGamesVariables() {
-        downloadOtherGameImage1 = (xmlDoc1.SelectNodes("ixlador/g1")[0]).Attributes.GetNamedItem("downloadnow").Value;
-        downloadOtherGameImage1_Link = (xmlDoc1.SelectNodes("ixlador/g1")[0]).Attributes.GetNamedItem("downloadnow_goto").Value;
+        downloadOtherGameImage1 = (otherGamesXmlDoc.SelectNodes("ixlador/g1")[0]).Attributes.GetNamedItem("downloadnow").Value;
+        downloadOtherGameImage1_Link = (otherGamesXmlDoc.SelectNodes("ixlador/g1")[0]).Attributes.GetNamedItem("downloadnow_goto").Value;
 
-        downloadOtherGameImage2 = (xmlDoc1.SelectNodes("ixlador/g2")[0]).Attributes.GetNamedItem("downloadnow").Value;
-        downloadOtherGameImage2_Link = (xmlDoc1.SelectNodes("ixlador/g2")[0]).Attributes.GetNamedItem("downloadnow_goto").Value;
+        downloadOtherGameImage2 = (otherGamesXmlDoc.SelectNodes("ixlador/g2")[0]).Attributes.GetNamedItem("downloadnow").Value;
+        downloadOtherGameImage2_Link = (otherGamesXmlDoc.SelectNodes("ixlador/g2")[0]).Attributes.GetNamedItem("downloadnow_goto").Value;
 
-        downloadOtherGameImage3 = (xmlDoc1.SelectNodes("ixlador/g3")[0]).Attributes.GetNamedItem("downloadnow").Value;
-        downloadOtherGameImage3_Link = (xmlDoc1.SelectNodes("ixlador/g3")[0]).Attributes.GetNamedItem("downloadnow_goto").Value;
+        downloadOtherGameImage3 = (otherGamesXmlDoc.SelectNodes("ixlador/g3")[0]).Attributes.GetNamedItem("downloadnow").Value;
+        downloadOtherGameImage3_Link = (otherGamesXmlDoc.SelectNodes("ixlador/g3")[0]).Attributes.GetNamedItem("downloadnow_goto").Value;
     }
 
     public bool IsInternetAvailable()
