@@ -49,11 +49,11 @@ public class GameManager : MonoBehaviour {
 				{
 					if(i==0)
 					{
-						PlayerPrefs.SetInt(TruckID+string.Empty+i.ToString(),0);
+						PlayerPrefs.SetInt(TruckID+i,0);
 					}
 					else
 					{
-						PlayerPrefs.SetInt(TruckID+string.Empty+i.ToString(),1);
+						PlayerPrefs.SetInt(TruckID+i,1);
 					}
 				}
 
