@@ -30,7 +30,7 @@ public class BodyTrigger : MonoBehaviour
 			Motorcycle_Controller motorbikeController = transform.root.GetComponentInChildren<Motorcycle_Controller> ();
 			// Freezing the rear wheel's rotation stops it from driving the bike on after the
 			// finish.
-			motorbikeController.rearWheel.GetComponent<Rigidbody> ().freezeRotation = true;
+			motorbikeController.rearWheel.freezeRotation = true;
             
 			MenuManager.Instance.Finished ();
 		}

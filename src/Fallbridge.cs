@@ -8,7 +8,7 @@ public class Fallbridge : MonoBehaviour {
 	}
 void OnCollisionEnter (Collision col){
 	if (col.gameObject.name == "Fallobj"){
-			base.gameObject.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
+			GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
 			Fallingobject.gameObject.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
 				Destroy (transform.parent.gameObject,1f);
 	}

@@ -14,8 +14,8 @@ public class Falloncollision : MonoBehaviour {
 	}
 	void OnCollisionEnter (Collision col){
 		if (col.gameObject.name == "front wheel"){
-			iTween.RotateTo (Fallobj.gameObject,iTween.Hash(Axis,Value,"time",timetofinish,"easetype","easeoutbounce"));
-			iTween.RotateTo (Gear.gameObject,iTween.Hash("y",-90,"time",timetofinish,"easetype","easeoutexpo"));
+			iTween.RotateTo (Fallobj,iTween.Hash(Axis,Value,"time",timetofinish,"easetype","easeoutbounce"));
+			iTween.RotateTo (Gear,iTween.Hash("y",-90,"time",timetofinish,"easetype","easeoutexpo"));
 		}
 	}
 }

@@ -24,7 +24,7 @@ public class GameManager : MonoBehaviour {
 	public string TruckID="TruckId";
 		void Awake()
 		{
-			DontDestroyOnLoad (this.transform.gameObject);
+			DontDestroyOnLoad (gameObject);
 			instance = this;
 		}
 		void Start(){

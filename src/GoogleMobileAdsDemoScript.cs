@@ -12,7 +12,7 @@ public class GoogleMobileAdsDemoScript : MonoBehaviour {
 	private InterstitialAd interstitial;
 
 	void Awake () {
-		DontDestroyOnLoad (this.transform.gameObject);
+		DontDestroyOnLoad (gameObject);
 		instance = this;
 	}
 

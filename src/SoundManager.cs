@@ -24,7 +24,7 @@ public class SoundManager : MonoBehaviour {
 	public AudioClip[] clips = new AudioClip[9];
 
 	void Awake () {
-		DontDestroyOnLoad (this.transform.gameObject);
+		DontDestroyOnLoad (gameObject);
 		instance = this;
 	}
 

@@ -5,11 +5,11 @@ public class enabellift : MonoBehaviour {
 	public GameObject Liftbase;
 	// Use this for initialization
 	void Start () {
-	Liftbase.gameObject.GetComponent<Loopmove>().enabled = false;
+	Liftbase.GetComponent<Loopmove>().enabled = false;
 	}
 	void OnTriggerEnter (Collider col){
 		if (col.gameObject.name == "front wheel" || col.gameObject.name == "rear wheel"){
-			Liftbase.gameObject.GetComponent<Loopmove>().enabled = true;
+			Liftbase.GetComponent<Loopmove>().enabled = true;
 		}
 	}
 }
