@@ -1,6 +1,6 @@
 // The scenes and prefabs that the Unity editor would hold, built in code: one builder a scene,
-// creating the objects that its scripts expect, wired as the scripts read them. Art that no job
-// needs (sprites, clips) is a blank placeholder.
+// creating the objects that its scripts expect, wired as the scripts read them. Art (sprites,
+// clips) is a blank placeholder.
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
